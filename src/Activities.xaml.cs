@@ -136,7 +136,7 @@ namespace TelveNia
 
             // Children order is the on-screen order; each section is its header row, then its
             // link, then its description.
-            StackLayout stackLayout = new StackLayout
+            StackLayout mainStackLayout = new StackLayout
             {
                 Children = {
                     stackLayout1,
@@ -158,7 +158,7 @@ namespace TelveNia
             // The ScrollView lets the sections scroll when they are taller than the screen.
             Content = new ScrollView
             {
-                Content = stackLayout
+                Content = mainStackLayout
             };
         }
 

@@ -1,0 +1,21 @@
+using System;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace TelveNia.Tests
+{
+    public class UtilsTests
+    {
+        [Theory]
+        [InlineData(2024, 3, 31)]
+        [InlineData(2025, 4, 20)]
+        [InlineData(2026, 4, 5)]
+        [InlineData(2285, 3, 22)]
+        [InlineData(2038, 4, 25)]
+        public void EasterDateTimeGivesEasterSunday(int year, int month, int day)
+        {
+            Assert.Equal(new DateTime(year, month, day), Utils.EasterDateTime(year));
+        }
+    }
+}
