@@ -1,0 +1,45 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Plugin.InAppBilling;
+using TelveNia.Linux;
+using TelveNia.Platform;
+
+namespace TelveNia.Tests
+{
+    /// <summary>
+    /// Starts the app as its platform head does, in a user data folder of the tests' own, and taps
+    /// through it by the text shown.
+    /// </summary>
+    static class Phone
+    {
+        public static readonly string DataFolder = Directory.CreateTempSubdirectory("telvenia-tests").FullName;
+
+        static Phone()
+        {
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataFolder);
+        }
+
+        public static InAppBilling Billing => CrossInAppBilling.Current;
+
+        /// <summary>A new start with no settings saved and a store that holds no purchase.</summary>
+        public static string Start()
+        {
+            Directory.CreateDirectory(Path.Combine(DataFolder, "TelveNia"));
+            File.Delete(Path.Combine(DataFolder, "TelveNia", "properties.xml"));
+            Billing.Purchases.Clear();
+            Billing.ApprovesPurchase = false;
+            Billing.Reachable = true;
+            Billing.Failure = null;
+            return Program.Start();
+        }
+
+        public static string Tap(string text)
+        {
+            string line = TextPlatform.Command("show").Split(Environment.NewLine)
+                .First(l => Regex.IsMatch(l, @"^\[\d+\] " + Regex.Escape(text) + "$"));
+            return TextPlatform.Command("tap " + line.Substring(1, line.IndexOf(']') - 1));
+        }
+    }
+}
