@@ -141,6 +141,9 @@ namespace TelveNia
                 Children = {
                     stackLayout1,
                     label2,
+                    stackLayout2,
+                    label4,
+                    label5,
                     stackLayout3,
                     label7,
                     label8,

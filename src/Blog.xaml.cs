@@ -25,7 +25,7 @@ namespace TelveNia
             NavigationPage.SetTitleView(this, titleLayout);
 
             XmlDocument _xmlDoc = new XmlDocument();
-            XmlTextReader _xmlReader = new XmlTextReader("https://news.example/category/blog/feed/");
+            XmlTextReader _xmlReader = new XmlTextReader(Environment.GetEnvironmentVariable("TELVENIA_BLOG_FEED") ?? "https://news.example/category/blog/feed/");
             // DOCTYPE declarations in the feed are skipped instead of processed.
             _xmlReader.DtdProcessing = DtdProcessing.Ignore;
             // The feed is downloaded and parsed synchronously, so construction waits for it.

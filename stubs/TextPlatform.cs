@@ -12,6 +12,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -49,7 +50,7 @@ namespace TelveNia.Platform
         /// <summary>Creates the app on the main thread and shows its main page.</summary>
         public static string Start(Func<Application> createApp)
         {
-            return OnMainThread(() =>
+            return Invoke(() =>
             {
                 Page main = createApp().MainPage;
                 if (main is NavigationPage navigation)
@@ -73,14 +74,11 @@ namespace TelveNia.Platform
             });
         }
 
-        /// <summary>
-        /// Runs one command on the main thread and waits until the work it started has settled;
-        /// returns what was written meanwhile, the page shown last.
-        /// </summary>
+        /// <summary>Runs one command as <see cref="Invoke"/> runs an action.</summary>
         public static string Command(string line)
         {
             string[] words = line.Trim().Split(' ');
-            return OnMainThread(() =>
+            return Invoke(() =>
             {
                 if (words[0] == "tap" && int.TryParse(words.Last(), out int number))
                 {
@@ -129,7 +127,11 @@ namespace TelveNia.Platform
             }
         }
 
-        static string OnMainThread(Action action)
+        /// <summary>
+        /// Runs the action on the main thread and waits until the work it started has settled;
+        /// returns what was written meanwhile, the page shown last.
+        /// </summary>
+        public static string Invoke(Action action)
         {
             var done = new ManualResetEventSlim();
             string output = null;
@@ -234,6 +236,11 @@ namespace TelveNia.Platform
                     string address = web.Source is UrlWebViewSource url ? url.Url : (web.Source as HtmlWebViewSource)?.Html ?? "";
                     address = string.Join(" ", address.Split((char[])null, StringSplitOptions.RemoveEmptyEntries));
                     views.Add(new View { Text = $"[web {(address.Length > 60 ? address.Substring(0, 60) + "..." : address)}]" });
+                    foreach (Match link in Regex.Matches((web.Source as HtmlWebViewSource)?.Html ?? "", "href=\"([^\"]*)\""))
+                    {
+                        views.Add(new View { Text = "link " + link.Groups[1].Value, Tap = () => FollowLink(web, link.Groups[1].Value) });
+                    }
+
                     break;
                 case Xamarin.Forms.View ad when adUnit != null:
                     views.Add(new View { Text = $"[ad {adUnit.GetValue(ad)}]" });
@@ -243,6 +250,17 @@ namespace TelveNia.Platform
             foreach (Element child in element.LogicalChildren)
             {
                 Walk(child, views);
+            }
+        }
+
+        /// <summary>A link clicked in a web view: the app may cancel it, else the view goes there.</summary>
+        static void FollowLink(WebView web, string address)
+        {
+            var navigating = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, web.Source, address);
+            ((IWebViewController)web).SendNavigating(navigating);
+            if (!navigating.Cancel)
+            {
+                web.Source = address;
             }
         }
 
