@@ -19,6 +19,14 @@ namespace TelveNia.Tests
         static Phone()
         {
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataFolder);
+            string feed = Path.Combine(DataFolder, "feed.xml");
+            File.WriteAllText(feed, @"<rss version=""2.0"" xmlns:dc=""http://purl.org/dc/elements/1.1/""><channel>
+<item><title>Eggs Ahead</title><pubDate>Sat, 04 Apr 2026 08:00:00 GMT</pubDate><dc:creator>Ann Hare</dc:creator>
+<description><![CDATA[<p>See <a href=""https://news.example/eggs/"">the eggs</a>.</p>]]></description></item>
+<item><title>Carrot Count</title><pubDate>Sun, 05 Apr 2026 08:00:00 GMT</pubDate><dc:creator>Bo Bun</dc:creator>
+<description><![CDATA[<p>So many carrots.</p>]]></description></item>
+</channel></rss>");
+            Environment.SetEnvironmentVariable("TELVENIA_BLOG_FEED", feed);
         }
 
         public static InAppBilling Billing => CrossInAppBilling.Current;
@@ -34,6 +42,8 @@ namespace TelveNia.Tests
             Billing.Failure = null;
             return Program.Start();
         }
+
+        public static object Property(string key) => Xamarin.Forms.Application.Current.Properties[key];
 
         public static string Tap(string text)
         {
