@@ -17,5 +17,23 @@ namespace TelveNia.Tests
         {
             Assert.Equal(new DateTime(year, month, day), Utils.EasterDateTime(year));
         }
+
+        [Theory]
+        [InlineData("Y", true)]
+        [InlineData("yes", true)]
+        [InlineData("yEs", true)]
+        [InlineData("N", false)]
+        [InlineData("Yeah", false)]
+        [InlineData(null, false)]
+        public void PropertyReadsTrueOnlyForYOrYesInAnyCase(string value, bool expected)
+        {
+            Phone.Start();
+            if (value != null)
+            {
+                Utils.SetApplicationProperty("test_flag", value);
+            }
+
+            Assert.Equal(expected, Utils.GetApplicationPropertyBoolValue("test_flag"));
+        }
     }
 }
