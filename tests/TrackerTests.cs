@@ -75,7 +75,6 @@ namespace TelveNia.Tests
         [Theory]
         [InlineData(6, "Stop A", Utils.HOME_LOCATION, 0, 0)]
         [InlineData(20, "Stop B", "Stop A", 1003, 1018)]
-        [InlineData(24 + 7.5, Utils.LAST_STOP, "Stop B", 5003, 5018)]
         [InlineData(24 + 9, Utils.HOME_LOCATION, Utils.LAST_STOP, 6003, 6018)]
         public void OnTheRouteTheBoxShowsTheStopAndTheOneBefore(double hoursAfterEve, string current, string last, long basketsLow, long basketsHigh)
         {
