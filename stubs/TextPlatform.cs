@@ -337,15 +337,15 @@ namespace TelveNia.Platform
         /// <summary>Keeps Application.Properties in a file in the user's data folder, as a phone keeps them.</summary>
         class PropertiesFile : IDeserializer
         {
-            static string path => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "TelveNia", "properties.xml");
+            static string FilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "TelveNia", "properties.xml");
             static readonly DataContractSerializer serializer = new DataContractSerializer(typeof(Dictionary<string, object>));
 
             public Task<IDictionary<string, object>> DeserializePropertiesAsync()
             {
                 IDictionary<string, object> properties = new Dictionary<string, object>();
-                if (File.Exists(path))
+                if (File.Exists(FilePath))
                 {
-                    using (Stream stream = File.OpenRead(path))
+                    using (Stream stream = File.OpenRead(FilePath))
                     {
                         properties = (IDictionary<string, object>)serializer.ReadObject(stream);
                     }
@@ -356,8 +356,8 @@ namespace TelveNia.Platform
 
             public Task SerializePropertiesAsync(IDictionary<string, object> properties)
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(path));
-                using (Stream stream = File.Create(path))
+                Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+                using (Stream stream = File.Create(FilePath))
                 {
                     serializer.WriteObject(stream, new Dictionary<string, object>(properties));
                 }
