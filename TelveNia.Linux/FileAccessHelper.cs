@@ -1,22 +1,21 @@
 using System;
 using System.IO;
+using TelveNia.Platform;
 using Tracker.DAL;
 
 namespace TelveNia.Linux
 {
     /// <summary>
     /// Gives the app its route database: the one shipped beside the program, copied once into the
-    /// user's data folder so that the app may write to it.
+    /// platform's data folder for the app so that the app may write to it.
     /// </summary>
     public class FileAccessHelper : TrackerDatabase.IFileAccessHelper
     {
         public string GetDBPathAndCreateIfNotExists(string dbName)
         {
-            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "TelveNia");
-            string path = Path.Combine(folder, dbName);
+            string path = Path.Combine(TextPlatform.DataFolder, dbName);
             if (!File.Exists(path))
             {
-                Directory.CreateDirectory(folder);
                 File.Copy(Path.Combine(AppContext.BaseDirectory, dbName), path);
             }
 

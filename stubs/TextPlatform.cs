@@ -112,6 +112,10 @@ namespace TelveNia.Platform
             }
         }
 
+        /// <summary>The app's own folder in the user's data folder, made when asked for.</summary>
+        public static string DataFolder => Directory.CreateDirectory(Path.Combine(
+            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "TelveNia")).FullName;
+
         /// <summary>The page the user sees: the main page, or the top of its navigation.</summary>
         public static Page CurrentPage
         {
@@ -233,10 +237,10 @@ namespace TelveNia.Platform
                     views.Add(new View { Text = "[image]" });
                     break;
                 case WebView web:
-                    string address = web.Source is UrlWebViewSource url ? url.Url : (web.Source as HtmlWebViewSource)?.Html ?? "";
-                    address = string.Join(" ", address.Split((char[])null, StringSplitOptions.RemoveEmptyEntries));
+                    string html = (web.Source as HtmlWebViewSource)?.Html;
+                    string address = string.Join(" ", ((web.Source as UrlWebViewSource)?.Url ?? html ?? "").Split((char[])null, StringSplitOptions.RemoveEmptyEntries));
                     views.Add(new View { Text = $"[web {(address.Length > 60 ? address.Substring(0, 60) + "..." : address)}]" });
-                    foreach (Match link in Regex.Matches((web.Source as HtmlWebViewSource)?.Html ?? "", "href=\"([^\"]*)\""))
+                    foreach (Match link in Regex.Matches(html ?? "", "href=\"([^\"]*)\""))
                     {
                         views.Add(new View { Text = "link " + link.Groups[1].Value, Tap = () => FollowLink(web, link.Groups[1].Value) });
                     }
@@ -337,7 +341,7 @@ namespace TelveNia.Platform
         /// <summary>Keeps Application.Properties in a file in the user's data folder, as a phone keeps them.</summary>
         class PropertiesFile : IDeserializer
         {
-            static string FilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "TelveNia", "properties.xml");
+            static string FilePath => Path.Combine(DataFolder, "properties.xml");
             static readonly DataContractSerializer serializer = new DataContractSerializer(typeof(Dictionary<string, object>));
 
             public Task<IDictionary<string, object>> DeserializePropertiesAsync()
@@ -356,7 +360,6 @@ namespace TelveNia.Platform
 
             public Task SerializePropertiesAsync(IDictionary<string, object> properties)
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
                 using (Stream stream = File.Create(FilePath))
                 {
                     serializer.WriteObject(stream, new Dictionary<string, object>(properties));

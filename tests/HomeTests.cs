@@ -68,7 +68,7 @@ namespace TelveNia.Tests
 
             Assert.DoesNotContain("alert:", screen);
             Assert.DoesNotContain("[ad ", screen);
-            string saved = File.ReadAllText(Path.Combine(Phone.DataFolder, "TelveNia", "properties.xml"));
+            string saved = File.ReadAllText(Path.Combine(TextPlatform.DataFolder, "properties.xml"));
             Assert.Matches(Utils.NO_ADS + "</Key><Value[^>]*>Y<", saved);
         }
 

@@ -34,8 +34,7 @@ namespace TelveNia.Tests
         /// <summary>A new start with no settings saved and a store that holds no purchase.</summary>
         public static string Start()
         {
-            Directory.CreateDirectory(Path.Combine(DataFolder, "TelveNia"));
-            File.Delete(Path.Combine(DataFolder, "TelveNia", "properties.xml"));
+            File.Delete(Path.Combine(TextPlatform.DataFolder, "properties.xml"));
             Billing.Purchases.Clear();
             Billing.ApprovesPurchase = false;
             Billing.Reachable = true;
