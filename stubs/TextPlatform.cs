@@ -3,7 +3,7 @@
 // main thread with a queue for BeginInvokeOnMainThread and the timers, Application.Properties kept
 // in a file in the user's data folder, alerts answered, Appearing and Disappearing sent as pages
 // show and go, and the current page shown as text, one line a view, each tappable thing numbered.
-// Commands: tap N, back, show, quit.
+// Commands: tap N, back, show, quit; leaving sends the app to sleep, which saves its properties.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -102,7 +102,10 @@ namespace TelveNia.Platform
             });
         }
 
-        /// <summary>Reads commands, one a line, until quit or the end of the input.</summary>
+        /// <summary>
+        /// Reads commands, one a line, until quit or the end of the input; then sends the app to
+        /// sleep, as a phone does when the app is left, which saves its properties.
+        /// </summary>
         public static void Run(TextReader input)
         {
             string line;
@@ -110,6 +113,8 @@ namespace TelveNia.Platform
             {
                 Command(line);
             }
+
+            Device.InvokeOnMainThreadAsync(() => Application.Current.SendSleepAsync()).Wait();
         }
 
         /// <summary>The app's own folder in the user's data folder, made when asked for.</summary>
