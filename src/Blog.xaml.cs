@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -28,8 +29,19 @@ namespace TelveNia
             XmlTextReader _xmlReader = new XmlTextReader(Environment.GetEnvironmentVariable("TELVENIA_BLOG_FEED") ?? "https://news.example/category/blog/feed/");
             // DOCTYPE declarations in the feed are skipped instead of processed.
             _xmlReader.DtdProcessing = DtdProcessing.Ignore;
-            // The feed is downloaded and parsed synchronously, so construction waits for it.
-            _xmlDoc.Load(_xmlReader);
+            // The feed is downloaded and parsed synchronously, so construction waits for it. A feed
+            // that can't be had or read leaves no posts and a line that says so.
+            bool _loaded = false;
+            try
+            {
+                _xmlDoc.Load(_xmlReader);
+                _loaded = true;
+            }
+            catch (Exception) { }
+            finally
+            {
+                _xmlReader.Close();
+            }
 
             // Only item elements under rss/channel become posts; an empty list leaves a blank
             // padded page.
@@ -42,6 +54,10 @@ namespace TelveNia
             stackLayout.Orientation = StackOrientation.Vertical;
             Content = scrollView;
             scrollView.Content = stackLayout;
+            if (!_loaded)
+            {
+                stackLayout.Children.Add(SetDescription("The blog can't be loaded right now."));
+            }
             foreach (XmlNode rssNode in rssItems)
             {
                 // Get Singular Data Points
@@ -96,7 +112,7 @@ namespace TelveNia
         /// </summary>
         private Xamarin.Forms.Label SetPublishDate(String date, String creator)
         {
-            return new Xamarin.Forms.Label { Text = (DateTime.Parse(date).ToString("MMMM dd, yyyy").ToUpper() + " BY " + creator.ToUpper()), FontSize = 12, Margin = new Thickness(0, 10, 0, 10), HorizontalOptions = LayoutOptions.StartAndExpand, VerticalOptions = LayoutOptions.Center };
+            return new Xamarin.Forms.Label { Text = (DateTime.Parse(date, CultureInfo.InvariantCulture).ToString("MMMM dd, yyyy").ToUpper() + " BY " + creator.ToUpper()), FontSize = 12, Margin = new Thickness(0, 10, 0, 10), HorizontalOptions = LayoutOptions.StartAndExpand, VerticalOptions = LayoutOptions.Center };
         }
 
         private Xamarin.Forms.Label SetDescription(String description)

@@ -78,9 +78,8 @@ namespace TelveNia
                 _lSecondsValue.Text = "0";
             }
 
-            // Device.StartTimer runs the callback on the UI thread, so the labels can be set
-            // directly.
-            Device.StartTimer(new TimeSpan(0, 0, 1), () =>
+            // The timer runs the callback on the UI thread, so the labels can be set directly.
+            Utils.StartPageTimer(this, new TimeSpan(0, 0, 1), () =>
             {
                 // Recomputed from the clock on every tick instead of subtracting a second, so late
                 // or skipped ticks do not build up drift.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -152,19 +153,19 @@ namespace TelveNia
             Random _rand = new Random();
 
             // start timer for today's eggs
-            Device.StartTimer(TimeSpan.FromSeconds(1), () =>
+            Utils.StartPageTimer(this, TimeSpan.FromSeconds(1), () =>
             {
                 // are we hopping around?
                 if (App.StatusValueLabel.Text != "Preparing for Easter" && App.LocationValueLabel.Text != Utils.LAST_STOP)
                 {
                     // bigger jumps once the count gets going
-                    if (Convert.ToInt64(App.ActionValueLabel.Text.Replace(",", "")) > 1800)
+                    if (Int64.Parse(App.ActionValueLabel.Text, NumberStyles.AllowThousands) > 1800)
                     {
-                        App.ActionValueLabel.Text = string.Format("{0:n0}", Convert.ToInt64(App.ActionValueLabel.Text.Replace(",", "")) + _rand.Next(0, 127));
+                        App.ActionValueLabel.Text = string.Format("{0:n0}", Int64.Parse(App.ActionValueLabel.Text, NumberStyles.AllowThousands) + _rand.Next(0, 127));
                     }
                     else
                     {
-                        App.ActionValueLabel.Text = string.Format("{0:n0}", Convert.ToInt64(App.ActionValueLabel.Text.Replace(",", "")) + _rand.Next(0, 3));
+                        App.ActionValueLabel.Text = string.Format("{0:n0}", Int64.Parse(App.ActionValueLabel.Text, NumberStyles.AllowThousands) + _rand.Next(0, 3));
                     }
                 }
                 else if (App.LocationValueLabel.Text == Utils.LAST_STOP)
@@ -176,7 +177,7 @@ namespace TelveNia
             });
 
             // move the bunny every change
-            Device.StartTimer(TimeSpan.FromSeconds(19), () =>
+            Utils.StartPageTimer(this, TimeSpan.FromSeconds(19), () =>
             {
                 // we need to determine where the bunny is
                 MoveBunny(_bunnyPinList, Utils.HolidayEveDateTime(), Utils.HolidayDateTime(), Utils.GetESTNow(), false);
@@ -187,7 +188,7 @@ namespace TelveNia
                 if (App.StatusValueLabel.Text != "Preparing for Easter" && App.StatusValueLabel.Text != Utils.LAST_STOP)
                 {
                     // carrots are key
-                    App.FoodEatenValueLabel.Text = string.Format("{0:n0}", Convert.ToInt64(App.FoodEatenValueLabel.Text.Replace(",", "")) + 1);
+                    App.FoodEatenValueLabel.Text = string.Format("{0:n0}", Int64.Parse(App.FoodEatenValueLabel.Text, NumberStyles.AllowThousands) + 1);
                 }
 
                 return true;

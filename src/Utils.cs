@@ -151,5 +151,28 @@ namespace TelveNia
                 Application.Current.Properties.Add(key, value);
             }
         }
+
+        /// <summary>
+        /// Device.StartTimer for a page's own timer: it stops at its first tick after the page has
+        /// disappeared, and starts again when the page appears.
+        /// </summary>
+        public static void StartPageTimer(Page page, TimeSpan interval, Func<bool> callback)
+        {
+            bool shown = true;
+            bool ticking = true;
+            page.Appearing += (s, e) =>
+            {
+                shown = true;
+                if (!ticking)
+                {
+                    ticking = true;
+                    Device.StartTimer(interval, Tick);
+                }
+            };
+            page.Disappearing += (s, e) => shown = false;
+            Device.StartTimer(interval, Tick);
+
+            bool Tick() => ticking = shown && callback();
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -31,7 +32,19 @@ namespace TelveNia.Tests
             Assert.InRange((left - first).TotalSeconds, 0, 3);
             Thread.Sleep(2100);
             Assert.InRange((first - Shown(TextPlatform.Command("show"))).TotalSeconds, 1, 3);
+
+            // Once left, the page's clock stops.
+            Page countdown = null;
+            TextPlatform.Invoke(() => countdown = TextPlatform.CurrentPage);
+            TextPlatform.Command("back");
+            string shown = null, later = null;
+            TextPlatform.Invoke(() => shown = Text(countdown));
+            Thread.Sleep(2100);
+            TextPlatform.Invoke(() => later = Text(countdown));
+            Assert.Equal(shown, later);
         }
+
+        static string Text(Element element) => string.Concat(element.LogicalChildren.Select(c => (c as Label)?.Text + " " + Text(c)));
 
         [Fact]
         public void FaqQuestionTogglesItsAnswerWithTheComingEaster()
@@ -64,6 +77,28 @@ namespace TelveNia.Tests
             Assert.Matches(@"Eggs Ahead\s+APRIL 04, 2026 BY ANN HARE\s+\[web <p>See <a href=""https://news.example/eggs/"">", screen);
             Assert.Matches(@"Carrot Count\s+APRIL 05, 2026 BY BO BUN\s+\[web <p>So many carrots.</p>\]", screen);
             Assert.Contains("open: https://news.example/eggs/", Phone.Tap("link https://news.example/eggs/"));
+
+            Phone.Start();
+            Phone.InCulture("th-TH", () => Assert.Matches(@"Eggs Ahead\s+\S+ 04, 2569 BY ANN HARE", Phone.Tap("Blog")));
+        }
+
+        [Fact]
+        public void BlogSaysSoWhereItsFeedCantBeRead()
+        {
+            string broken = Path.Combine(Phone.DataFolder, "broken-feed.xml");
+            string feed = Environment.GetEnvironmentVariable("TELVENIA_BLOG_FEED");
+            File.WriteAllText(broken, "<rss><channel><item><title>Half a post");
+            Environment.SetEnvironmentVariable("TELVENIA_BLOG_FEED", broken);
+            try
+            {
+                Phone.Start();
+
+                Assert.Matches(@"== Blog ==\s+\[image\]\s+The blog can't be loaded right now.", Phone.Tap("Blog"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TELVENIA_BLOG_FEED", feed);
+            }
         }
 
         [Fact]

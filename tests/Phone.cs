@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -34,12 +35,33 @@ namespace TelveNia.Tests
         /// <summary>A new start with no settings saved and a store that holds no purchase.</summary>
         public static string Start()
         {
+            // The app started before is left, as a phone leaves it: its page disappears.
+            if (Xamarin.Forms.Application.Current != null)
+            {
+                TextPlatform.Invoke(() => TextPlatform.CurrentPage.SendDisappearing());
+            }
+
             File.Delete(Path.Combine(TextPlatform.DataFolder, "properties.xml"));
             Billing.Purchases.Clear();
             Billing.ApprovesPurchase = false;
             Billing.Reachable = true;
             Billing.Failure = null;
             return Program.Start();
+        }
+
+        /// <summary>Runs the test with the app's main thread in the given culture, as on a phone set to it.</summary>
+        public static void InCulture(string name, Action test)
+        {
+            CultureInfo before = null;
+            TextPlatform.Invoke(() => (before, CultureInfo.CurrentCulture) = (CultureInfo.CurrentCulture, new CultureInfo(name)));
+            try
+            {
+                test();
+            }
+            finally
+            {
+                TextPlatform.Invoke(() => CultureInfo.CurrentCulture = before);
+            }
         }
 
         public static object Property(string key) => Xamarin.Forms.Application.Current.Properties[key];

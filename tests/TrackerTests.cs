@@ -45,6 +45,27 @@ namespace TelveNia.Tests
             App.FoodEatenValueLabel.Text, App.LocationLabel.Text, App.LocationValueLabel.Text
         };
 
+        /// <summary>
+        /// Moves the bunny to the time, then lets the box's one-second timer tick; tries again where
+        /// the Tracker's 19-second move to the real time came between.
+        /// </summary>
+        static (string[] box, string[] after) Ticked(DateTime time)
+        {
+            for (int attempt = 0; attempt < 3; attempt++)
+            {
+                string[] box = Move(time);
+                Thread.Sleep(1500);
+                string[] after = null;
+                TextPlatform.Invoke(() => after = StatusBox());
+                if (after[1] == box[1])
+                {
+                    return (box, after);
+                }
+            }
+
+            throw new Exception("the bunny never stayed at its stop");
+        }
+
         static long Count(string text) => long.Parse(text.Replace(",", ""));
 
         [Fact]
@@ -97,21 +118,35 @@ namespace TelveNia.Tests
         [Fact]
         public void AfterTheLastStopAllBasketsAreDelivered()
         {
-            // The box's timers tick each second; a 19-second move to the real time may come between.
-            for (int attempt = 0; attempt < 3; attempt++)
-            {
-                Move(Utils.HolidayEveDateTime().AddHours(24 + 9));
-                Thread.Sleep(1500);
-                string[] box = null;
-                TextPlatform.Invoke(() => box = StatusBox());
-                if (box[6] == Utils.LAST_STOP)
-                {
-                    Assert.Equal(string.Format("{0:n0}", 3146949802), box[3]);
-                    return;
-                }
-            }
+            string[] box = Ticked(Utils.HolidayEveDateTime().AddHours(24 + 9)).after;
 
-            Assert.Fail("the bunny never stayed at the last stop");
+            Assert.Equal(Utils.LAST_STOP, box[6]);
+            Assert.Equal(string.Format("{0:n0}", 3146949802), box[3]);
+        }
+
+        [Fact]
+        public void BasketsCountOnWhereDigitsAreGroupedWithDots()
+        {
+            Phone.Start();
+            Phone.InCulture("de-DE", () =>
+            {
+                var (box, after) = Ticked(Utils.HolidayEveDateTime().AddHours(20));
+
+                Assert.Equal("Stop B", after[1]);
+                Assert.InRange(long.Parse(after[3].Replace(".", "")), long.Parse(box[3].Replace(".", "")), 1018 + 2 * 2);
+            });
+        }
+
+        [Fact]
+        public void LeavingTheTrackerStopsItsTimers()
+        {
+            string[] box = Move(Utils.HolidayEveDateTime().AddHours(24 + 9));
+            TextPlatform.Command("back");
+            Thread.Sleep(1500);
+            string[] after = null;
+            TextPlatform.Invoke(() => after = StatusBox());
+
+            Assert.Equal(box, after);
         }
 
         [Fact]
