@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using System.Threading;
 using Plugin.SimpleAudioPlayer;
@@ -54,9 +55,7 @@ namespace TelveNia.Tests
             for (int attempt = 0; attempt < 3; attempt++)
             {
                 string[] box = Move(time);
-                Thread.Sleep(1500);
-                string[] after = null;
-                TextPlatform.Invoke(() => after = StatusBox());
+                string[] after = StatusBoxAfterATick();
                 if (after[1] == box[1])
                 {
                     return (box, after);
@@ -66,7 +65,15 @@ namespace TelveNia.Tests
             throw new Exception("the bunny never stayed at its stop");
         }
 
-        static long Count(string text) => long.Parse(text.Replace(",", ""));
+        static string[] StatusBoxAfterATick()
+        {
+            Thread.Sleep(1500);
+            string[] box = null;
+            TextPlatform.Invoke(() => box = StatusBox());
+            return box;
+        }
+
+        static long Count(string text, string culture = "en-US") => long.Parse(text, NumberStyles.AllowThousands, new CultureInfo(culture));
 
         [Fact]
         public void TrackerShowsTodaysStatusAndMap()
@@ -133,7 +140,7 @@ namespace TelveNia.Tests
                 var (box, after) = Ticked(Utils.HolidayEveDateTime().AddHours(20));
 
                 Assert.Equal("Stop B", after[1]);
-                Assert.InRange(long.Parse(after[3].Replace(".", "")), long.Parse(box[3].Replace(".", "")), 1018 + 2 * 2);
+                Assert.InRange(Count(after[3], "de-DE"), Count(box[3], "de-DE"), 1018 + 2 * 2);
             });
         }
 
@@ -142,11 +149,8 @@ namespace TelveNia.Tests
         {
             string[] box = Move(Utils.HolidayEveDateTime().AddHours(24 + 9));
             TextPlatform.Command("back");
-            Thread.Sleep(1500);
-            string[] after = null;
-            TextPlatform.Invoke(() => after = StatusBox());
 
-            Assert.Equal(box, after);
+            Assert.Equal(box, StatusBoxAfterATick());
         }
 
         [Fact]
