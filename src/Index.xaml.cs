@@ -144,38 +144,32 @@ namespace TelveNia
 
         private async void AboutUsButton_Clicked(object sender, EventArgs e)
         {
-            var _page = new AboutUs();
-            await Navigation.PushAsync(_page);
+            await Navigation.PushAsync(new AboutUs());
         }
 
         private async void ActivitiesButton_Clicked(object sender, EventArgs e)
         {
-            var _page = new Activities();
-            await Navigation.PushAsync(_page);
+            await Navigation.PushAsync(new Activities());
         }
 
         private async void BlogButton_Clicked(object sender, EventArgs e)
         {
-            var _page = new Blog();
-            await Navigation.PushAsync(_page);
+            await Navigation.PushAsync(new Blog());
         }
 
         private async void ContactUsButton_Clicked(object sender, EventArgs e)
         {
-            var _page = new ContactUs();
-            await Navigation.PushAsync(_page);
+            await Navigation.PushAsync(new ContactUs());
         }
 
         private async void CountDownButton_Clicked(object sender, EventArgs e)
         {
-            var _page = new CountDown();
-            await Navigation.PushAsync(_page);
+            await Navigation.PushAsync(new CountDown());
         }
 
         private async void FAQButton_Clicked(object sender, EventArgs e)
         {
-            var _page = new FAQs();
-            await Navigation.PushAsync(_page);
+            await Navigation.PushAsync(new FAQs());
         }
 
         /// <summary>
@@ -186,8 +180,7 @@ namespace TelveNia
             (sender as Button).Text = "Loading....";
             // The label reads "Loading...." until the tracker page has been pushed. After that it
             // goes back to "Tracker".
-            var _page = new Tracker();
-            await Navigation.PushAsync(_page);
+            await Navigation.PushAsync(new Tracker());
             (sender as Button).Text = "Tracker";
         }
         #endregion
@@ -199,8 +192,6 @@ namespace TelveNia
         /// </summary>
         protected async override void OnAppearing()
         {
-            string _noAdsText = "No Ads";
-
             try
             {
                 // If billing cannot connect or throws, the stored flag keeps its last saved value,
@@ -254,8 +245,8 @@ namespace TelveNia
             // page.
             player.Stop();
             // Sets "Y" only when the key is absent, so a value already stored is kept.
-            if (!Application.Current.Properties.ContainsKey("music_playing"))
-                Utils.SetApplicationProperty("music_playing", "Y");
+            if (!Application.Current.Properties.ContainsKey(Utils.MUSIC_PLAYING))
+                Utils.SetApplicationProperty(Utils.MUSIC_PLAYING, "Y");
 
             // The home page shows no navigation bar. Pages pushed from it use the same navigation
             // stack.
@@ -302,7 +293,7 @@ namespace TelveNia
 
             Button _noAdsButton = new Button
             {
-                Text = _noAdsText,
+                Text = "No Ads",
                 VerticalOptions = LayoutOptions.CenterAndExpand,
                 HorizontalOptions = LayoutOptions.Start,
                 FontSize = 15,
@@ -429,21 +420,21 @@ namespace TelveNia
             _restoreButton.Clicked += RestoreButton_Clicked;
 
             // Each row holds at most three buttons, so they fit side by side.
-            StackLayout _orderHoursHolder = new StackLayout()
+            StackLayout _firstButtonRow = new StackLayout()
             {
                 Orientation = StackOrientation.Horizontal,
                 HorizontalOptions = LayoutOptions.Center,
                 Children = { _trackerButton, _countdownButton, _noAdsButton }
             };
 
-            StackLayout _orderToHoldLocationStack = new StackLayout()
+            StackLayout _secondButtonRow = new StackLayout()
             {
                 Orientation = StackOrientation.Horizontal,
                 HorizontalOptions = LayoutOptions.Center,
                 Children = { _activitiesButton, _blogButton, _faqButton }
             };
 
-            StackLayout _holderCWithAD = new StackLayout()
+            StackLayout _aboutAndContactRow = new StackLayout()
             {
                 Orientation = StackOrientation.Horizontal,
                 HorizontalOptions = LayoutOptions.Center,
@@ -452,7 +443,7 @@ namespace TelveNia
 
             // Both the about/contact row and the restore row are always added, whatever the
             // purchase state.
-            StackLayout _holderCWithoutAD = new StackLayout()
+            StackLayout _restoreRow = new StackLayout()
             {
                 Orientation = StackOrientation.Horizontal,
                 HorizontalOptions = LayoutOptions.Center,
@@ -466,10 +457,10 @@ namespace TelveNia
                 Children = {
                     bunny_logo,
                     _mapAndBunnies,
-                    _orderHoursHolder,
-                    _orderToHoldLocationStack,
-                    _holderCWithAD,
-                    _holderCWithoutAD
+                    _firstButtonRow,
+                    _secondButtonRow,
+                    _aboutAndContactRow,
+                    _restoreRow
                 }
             };
 

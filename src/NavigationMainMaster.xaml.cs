@@ -83,23 +83,22 @@ namespace TelveNia{
             // MasterDetailPage throws if its Master page has no Title, so this must stay set.
             Title = "Easter Bunny Tracker";
 
-            ImageButton Logo_btn = new ImageButton();
-            Logo_btn.Clicked += _logo_Clicked;
-            Logo_btn.BackgroundColor = Xamarin.Forms.Color.White;
+            ImageButton logoButton = new ImageButton();
+            logoButton.Clicked += LogoButton_Clicked;
+            logoButton.BackgroundColor = Xamarin.Forms.Color.White;
 
             // The constructor never calls InitializeComponent, so this code-built layout is shown
             // and the XAML content is not.
             Content = new StackLayout
             {
-                Children = { Logo_btn, listView }
+                Children = { logoButton, listView }
             };
         }
 
-        async void _logo_Clicked(object sender, EventArgs e)
+        async void LogoButton_Clicked(object sender, EventArgs e)
         {
-            var etPage = new Index();
             // Pushes onto this menu page's own Navigation, not onto the Detail NavigationPage.
-            await Navigation.PushAsync(etPage);
+            await Navigation.PushAsync(new Index());
         }
 	}
 }
