@@ -52,7 +52,7 @@ namespace TelveNia
                 if (statusValueLabel == null)
                 {
                     // Initial text shown until something assigns a new status.
-                    statusValueLabel = new Xamarin.Forms.Label { Text = "Preparing for Easter", TextColor = Xamarin.Forms.Color.Black, VerticalOptions = LayoutOptions.Center };
+                    statusValueLabel = new Xamarin.Forms.Label { Text = Utils.HOME_RESTING, TextColor = Xamarin.Forms.Color.Black, VerticalOptions = LayoutOptions.Center };
                 }
 
                 return statusValueLabel;
@@ -131,7 +131,7 @@ namespace TelveNia
             {
                 if (locationValueLabel == null)
                 {
-                    locationValueLabel = new Xamarin.Forms.Label { Text = "Easter Island", TextColor = Xamarin.Forms.Color.Black, VerticalOptions = LayoutOptions.Center };
+                    locationValueLabel = new Xamarin.Forms.Label { Text = Utils.HOME_LOCATION, TextColor = Xamarin.Forms.Color.Black, VerticalOptions = LayoutOptions.Center };
                 }
 
                 return locationValueLabel;

@@ -28,13 +28,13 @@ namespace TelveNia
             NavigationPage.SetTitleView(this, stackLayout);
 
             // theme song
-            Stream _musicFileName = Utils.GetStream("TelveNia.Audio.telvenia-theme-song.wav");
+            Stream _musicStream = Utils.GetStream("TelveNia.Audio.telvenia-theme-song.wav");
             ISimpleAudioPlayer _audio = CrossSimpleAudioPlayer.Current;
-            _audio.Load(_musicFileName);
+            _audio.Load(_musicStream);
             Button toggleSongButton = new Button();
             // Playback follows the stored preference. With the property absent, the result is
             // false, so the song starts muted.
-            if (Utils.GetApplicationPropertyBoolValue("music_playing"))
+            if (Utils.GetApplicationPropertyBoolValue(Utils.MUSIC_PLAYING))
             {
                 _audio.Play();
                 toggleSongButton.ImageSource = ImageSource.FromStream(() => Utils.GetStream("TelveNia.Images.Tracker.unmute_dullish_green.png"));
@@ -156,7 +156,7 @@ namespace TelveNia
             Utils.StartPageTimer(this, TimeSpan.FromSeconds(1), () =>
             {
                 // are we hopping around?
-                if (App.StatusValueLabel.Text != "Preparing for Easter" && App.LocationValueLabel.Text != Utils.LAST_STOP)
+                if (App.StatusValueLabel.Text != Utils.HOME_RESTING && App.LocationValueLabel.Text != Utils.LAST_STOP)
                 {
                     // bigger jumps once the count gets going
                     if (Int64.Parse(App.ActionValueLabel.Text, NumberStyles.AllowThousands) > 1800)
@@ -185,7 +185,7 @@ namespace TelveNia
                 // This compares the status, not the location, against LAST_STOP. The status holds
                 // the current stop's name, so carrots stop counting while the bunny sits at that
                 // stop.
-                if (App.StatusValueLabel.Text != "Preparing for Easter" && App.StatusValueLabel.Text != Utils.LAST_STOP)
+                if (App.StatusValueLabel.Text != Utils.HOME_RESTING && App.StatusValueLabel.Text != Utils.LAST_STOP)
                 {
                     // carrots are key
                     App.FoodEatenValueLabel.Text = string.Format("{0:n0}", Int64.Parse(App.FoodEatenValueLabel.Text, NumberStyles.AllowThousands) + 1);
@@ -317,7 +317,7 @@ namespace TelveNia
                 _audio.Stop();
 
                 // set to not playing
-                Utils.SetApplicationProperty("music_playing", "N");
+                Utils.SetApplicationProperty(Utils.MUSIC_PLAYING, "N");
                 ((Button)sender).ImageSource = ImageSource.FromStream(() => Utils.GetStream("TelveNia.Images.Tracker.mute_dullish_red.png"));
             }
             else
@@ -326,7 +326,7 @@ namespace TelveNia
                 _audio.Play();
 
                 // save away the setting
-                Utils.SetApplicationProperty("music_playing", "Y");
+                Utils.SetApplicationProperty(Utils.MUSIC_PLAYING, "Y");
                 ((Button)sender).ImageSource = ImageSource.FromStream(() => Utils.GetStream("TelveNia.Images.Tracker.unmute_dullish_green.png"));
             }
         }
