@@ -29,7 +29,7 @@ namespace TelveNia
 
             // Each section header is an icon and a bold title placed side by side in a horizontal
             // StackLayout.
-            Image eggRadarIcon = new Image
+            Image activitiesIcon = new Image
             {
                 Source = ImageSource.FromStream(() => Utils.GetStream("TelveNia.Images.Activities.activities.png")),
             };
@@ -37,7 +37,7 @@ namespace TelveNia
             StackLayout stackLayout1 = new StackLayout
             {
                 Children = {
-                    eggRadarIcon,
+                    activitiesIcon,
                     label1,
                 },
                 Orientation = StackOrientation.Horizontal
@@ -113,7 +113,7 @@ namespace TelveNia
 
             Label label11 = SetDescription("Have you always wanted your very own Easter Bunny name? Find your Easter Bunny name in two short and easy steps.");
 
-            Image bunny2 = new Image
+            Image faqs = new Image
             {
                 Source = ImageSource.FromStream(() => Utils.GetStream("TelveNia.Images.Activities.faqs.png")),
             };
@@ -121,7 +121,7 @@ namespace TelveNia
             StackLayout stackLayout5 = new StackLayout
             {
                 Children = {
-                    bunny2,
+                    faqs,
                     label12,
                 },
                 Orientation = StackOrientation.Horizontal

@@ -63,7 +63,7 @@ namespace TelveNia
                 // Get Singular Data Points
                 Xamarin.Forms.Label title = SetTitle(rssNode.SelectSingleNode("title").InnerText);
                 Xamarin.Forms.Label pubDate = SetPublishDate(rssNode.SelectSingleNode("pubDate").InnerText, rssNode["dc:creator"].InnerText);
-                Xamarin.Forms.Label des = SetDescription(rssNode.SelectSingleNode("description").InnerText);
+                Xamarin.Forms.Label description = SetDescription(rssNode.SelectSingleNode("description").InnerText);
 
                 // Add Singular Data points to based on structure.
                 stackLayout.Children.Add(title);
@@ -90,7 +90,7 @@ namespace TelveNia
                 // the WebView's HTML.
                 HtmlWebViewSource source = new HtmlWebViewSource
                 {
-                    Html = des.Text
+                    Html = description.Text
                 };
                 webView.Source = source;
                 // A fixed height gives each post's WebView space inside the stack.

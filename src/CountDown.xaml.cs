@@ -14,8 +14,8 @@ namespace TelveNia
 		{
             //  Title
             StackLayout _slTitle = new StackLayout();
-            Image _big_logo = new Image { Source = ImageSource.FromStream(() => Utils.GetStream("TelveNia.Images.Home.title_logo.png")), HeightRequest = 45 };
-            _slTitle.Children.Add(_big_logo);
+            Image _logo = new Image { Source = ImageSource.FromStream(() => Utils.GetStream("TelveNia.Images.Home.title_logo.png")), HeightRequest = 45 };
+            _slTitle.Children.Add(_logo);
             NavigationPage.SetTitleView(this, _slTitle);
 
             // The target is five hours after HolidayEveDateTime, measured against GetESTNow, so
@@ -43,13 +43,13 @@ namespace TelveNia
             Label _lSeconds = new Label { Text = "Seconds", TextColor = Color.Black, FontSize = 14 };
 
             //  Stacks
-            StackLayout _s1 = new StackLayout { Children = { _fDays, _lDays }, Orientation = StackOrientation.Vertical, HorizontalOptions = LayoutOptions.Center };
-            StackLayout _s2 = new StackLayout { Children = { _fHours, _lHours }, Orientation = StackOrientation.Vertical, HorizontalOptions = LayoutOptions.Center };
-            StackLayout _s3 = new StackLayout { Children = { _fMinutes, _lMinutes }, Orientation = StackOrientation.Vertical, HorizontalOptions = LayoutOptions.Center };
-            StackLayout _s4 = new StackLayout { Children = { _fSeconds, _lSeconds }, Orientation = StackOrientation.Vertical, HorizontalOptions = LayoutOptions.Center };
+            StackLayout _sDays = new StackLayout { Children = { _fDays, _lDays }, Orientation = StackOrientation.Vertical, HorizontalOptions = LayoutOptions.Center };
+            StackLayout _sHours = new StackLayout { Children = { _fHours, _lHours }, Orientation = StackOrientation.Vertical, HorizontalOptions = LayoutOptions.Center };
+            StackLayout _sMinutes = new StackLayout { Children = { _fMinutes, _lMinutes }, Orientation = StackOrientation.Vertical, HorizontalOptions = LayoutOptions.Center };
+            StackLayout _sSeconds = new StackLayout { Children = { _fSeconds, _lSeconds }, Orientation = StackOrientation.Vertical, HorizontalOptions = LayoutOptions.Center };
 
             //  Countdown
-            StackLayout _slCountDown = new StackLayout { Children = { _s1, _s2, _s3, _s4 }, Orientation = StackOrientation.Horizontal, VerticalOptions = LayoutOptions.Center, HorizontalOptions = LayoutOptions.Center, Margin = new Thickness(0, 127, 0, 0) };
+            StackLayout _slCountDown = new StackLayout { Children = { _sDays, _sHours, _sMinutes, _sSeconds }, Orientation = StackOrientation.Horizontal, VerticalOptions = LayoutOptions.Center, HorizontalOptions = LayoutOptions.Center, Margin = new Thickness(0, 127, 0, 0) };
 
             // The year comes from HolidayDateTime, not from the eve.
             Label _label = new Label {

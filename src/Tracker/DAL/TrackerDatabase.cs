@@ -14,7 +14,7 @@ namespace Tracker.DAL
     /// </summary>
     public class TrackerDatabase
     {
-        public const SQLiteOpenFlags Const_Flags = SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create | SQLiteOpenFlags.SharedCache;
+        public const SQLiteOpenFlags Flags = SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create | SQLiteOpenFlags.SharedCache;
 
         /// <summary>
         /// Lazy runs the factory once, even under concurrent first access. The platform
@@ -24,7 +24,7 @@ namespace Tracker.DAL
         {
             return new SQLiteAsyncConnection(
                 DependencyService.Get<IFileAccessHelper>().GetDBPathAndCreateIfNotExists("TelveNia.db"),
-                Const_Flags, storeDateTimeAsTicks: true);
+                Flags, storeDateTimeAsTicks: true);
         });
 
         /// <summary>
